@@ -35,6 +35,7 @@ namespace SignatureCapture
             // The surface is rebuilt before base.OnResize, so Resize handlers already see the new
             // blank pad.
             InitializeGraphics();
+            this.Invalidate(); // Redraw entire control to show the new blank pad
             base.OnResize(e);
         }
 
