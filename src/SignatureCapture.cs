@@ -112,8 +112,8 @@ namespace SignatureCapture
                     Pen p = new Pen(Color.Black, 2);
                     _signatureSurface.DrawLine(p, _oldX, _oldY, x, y);
                 }
-                // Redraw only the area of the line drawn, to minimize screen flashing
-                this.Invalidate(new Rectangle(Math.Min(x, _oldX), Math.Min(y, _oldY), Math.Abs(_oldX - x) + 1, Math.Abs(_oldY - y) + 1));
+                // Redraw only the area of the line drawn, widened by the pen's width, to minimize screen flashing
+                this.Invalidate(new Rectangle(Math.Min(x, _oldX) - 2, Math.Min(y, _oldY) - 2, Math.Abs(_oldX - x) + 5, Math.Abs(_oldY - y) + 5));
                 // The end point becomes the start of the next segment, so successive moves join
                 // into one continuous stroke.
                 _oldX = x;

@@ -147,5 +147,16 @@ namespace SignatureCapture.Tests
             Assert.True(Dark(screen, 60, 20));
             Assert.Equal(Color.White.ToArgb(), screen.GetPixel(60, 60).ToArgb());
         }
+
+        [Fact]
+        public void RepaintedAreaCoversBothRowsThePenDrew()
+        {
+            Pad pad = new Pad();
+            Rectangle repainted = Repainted(pad, () => pad.Stroke(10, 118, 120, 118));
+            Bitmap b = pad.Saved();
+            for (int y = 0; y < b.Height; y++)
+                if (Dark(b, 60, y))
+                    Assert.True(repainted.Contains(60, y), "row " + y + " drawn but not repainted in " + repainted);
+        }
     }
 }
