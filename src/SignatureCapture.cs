@@ -45,14 +45,20 @@ namespace SignatureCapture
             // taken on the old surface.
             _stylusCaptured = false;
             // Every resize replaces the bitmap with a blank one sized to the control, so anything
-            // already drawn is discarded.
-            _bitmap = new Bitmap(this.Size.Width, this.Size.Height);
+            // already drawn is discarded and the old bitmap and its surface are released. A control
+            // sized to nothing still gets a 1x1 bitmap, as a bitmap cannot be empty.
+            if (_bitmap != null)
+            {
+                _signatureSurface.Dispose();
+                _bitmap.Dispose();
+            }
+            _bitmap = new Bitmap(Math.Max(this.Size.Width, 1), Math.Max(this.Size.Height, 1));
             if (_bitmap != null)
             {
                 _signatureSurface = Graphics.FromImage(_bitmap);
                 if (_signatureSurface != null)
                 {
-                    _signatureSurface.FillRectangle(new SolidBrush(Color.White), 0, 0, this.Size.Width, this.Size.Height);
+                    _signatureSurface.FillRectangle(Brushes.White, 0, 0, this.Size.Width, this.Size.Height);
                 }
             }
         }
@@ -111,6 +117,7 @@ namespace SignatureCapture
                 {
                     Pen p = new Pen(Color.Black, 2);
                     _signatureSurface.DrawLine(p, _oldX, _oldY, x, y);
+                    p.Dispose();
                 }
                 // Redraw only the area of the line drawn, widened by the pen's width, to minimize screen flashing
                 this.Invalidate(new Rectangle(Math.Min(x, _oldX) - 2, Math.Min(y, _oldY) - 2, Math.Abs(_oldX - x) + 5, Math.Abs(_oldY - y) + 5));
@@ -130,7 +137,7 @@ namespace SignatureCapture
         {
             if (_signatureSurface != null)
             {
-                _signatureSurface.FillRectangle(new SolidBrush(Color.White), 0, 0, this.Size.Width, this.Size.Height);
+                _signatureSurface.FillRectangle(Brushes.White, 0, 0, this.Size.Width, this.Size.Height);
                 this.Invalidate(); // Redraw entire control to remove existing signature
             }
         }
@@ -164,6 +171,11 @@ namespace SignatureCapture
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (_bitmap != null))
+            {
+                _signatureSurface.Dispose();
+                _bitmap.Dispose();
             }
 
             base.Dispose(disposing);

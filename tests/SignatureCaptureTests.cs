@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -50,7 +51,10 @@ namespace SignatureCapture.Tests
             return true;
         }
 
-        /// <summary>Runs act on a pad shown in a form and returns the last rectangle it invalidated.</summary>
+        /// <summary>
+        /// Runs act on a pad shown in a form and returns the last rectangle it invalidated. The pad is
+        /// taken out before the form is disposed, so it can still be saved.
+        /// </summary>
         static Rectangle Repainted(Pad pad, Action act)
         {
             using (Form form = new Form())
@@ -60,6 +64,7 @@ namespace SignatureCapture.Tests
                 Rectangle repainted = Rectangle.Empty;
                 pad.Invalidated += (s, e) => repainted = e.InvalidRect;
                 act();
+                form.Controls.Remove(pad);
                 return repainted;
             }
         }
@@ -116,11 +121,16 @@ namespace SignatureCapture.Tests
         {
             Pad pad = new Pad();
             pad.Stroke(10, 20, 120, 20);
+            Bitmap old = (Bitmap)typeof(SignatureCapture).GetField("_bitmap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pad);
             Rectangle repainted = Repainted(pad, () => pad.Size = new Size(200, 90));
             Assert.True(repainted.Contains(pad.ClientRectangle), "repainted only " + repainted);
             Bitmap b = pad.Saved();
             Assert.Equal(new Size(200, 90), b.Size);
             Assert.True(Blank(b));
+            // The replaced bitmap is released.
+            Assert.Throws<ArgumentException>(() => old.Width);
+            // A form edge dragged until the pad has no size.
+            new Pad().Size = Size.Empty;
         }
 
         [Fact]
